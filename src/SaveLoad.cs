@@ -32,7 +32,11 @@ namespace Wobbulator
         public static SynthSettingsList LoadPreset() 
         {
             IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication();
-            // Open throws if the file is missing, and that happens outside the try block.
+            // Nothing saved yet, as on a fresh install: there is no list to load.
+            if (!store.FileExists("/settings.xml"))
+            {
+                return null;
+            }
             Stream stream = new IsolatedStorageFileStream("/settings.xml",
                                                       FileMode.Open, store);
 

@@ -123,6 +123,7 @@ namespace Wobbulator
         public void ApplySettings(SynthSettings settings)
         {
             currentSetting = settings;
+            tremolo.depth = 0.1f + ((float)currentSetting.tremDepth / 10.0f);
         }
 
         /// <summary>
