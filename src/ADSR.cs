@@ -60,6 +60,10 @@ namespace Wobbulator
                 currentValue -= decayStep;
                 sustainValue = currentValue;
             }
+            else if (counter < (a + d + s))
+            {
+                // Holds the level reached at the end of decay.
+            }
             else if (counter < (a + d + s + r))
             {
                 //do release

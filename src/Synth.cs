@@ -85,7 +85,10 @@ namespace Wobbulator
                     int numberOfSamples = (int)(currentSetting.r * 1600.0f);
                     FillSoundBuf(currentFreq, out rBuf, numberOfSamples, false, true);
                     hasReleased = true;
-                    sound.SubmitBuffer(rBuf);
+                    if (rBuf.Length > 0)
+                    {
+                        sound.SubmitBuffer(rBuf);
+                    }
                 }
                 else
                 {
@@ -93,7 +96,10 @@ namespace Wobbulator
                     // generated over and over at the same level.
                     int numberOfSamples = RoundToNearestCycle(currentFreq, (float)(currentSetting.s * 1600.0f));
                     FillSoundBuf(currentFreq, out sBuf0, numberOfSamples, true, false);
-                    sound.SubmitBuffer(sBuf0);
+                    if (sBuf0.Length > 0)
+                    {
+                        sound.SubmitBuffer(sBuf0);
+                    }
                     
                 }
 

@@ -73,14 +73,13 @@ namespace Wobbulator
 
         public void AddPreset(SynthSettings preset)
         {
-            // The index is raised before adding, so it is checked against the old count; adding to
-            // an empty list leaves index at 0.
-            index += 1;
+            // The new preset, added last, becomes the current one.
             settingsList.Add(preset);
+            index = settingsList.Count - 1;
         }
         /// <summary>
-        /// Removes the first preset equal by value and returns the preset before it, or the first
-        /// preset when it was at position 0.
+        /// Removes the first preset equal by value and returns the preset before it, or the new first
+        /// preset (null when none is left) when it was at position 0.
         /// </summary>
         public SynthSettings DeletePreset(SynthSettings preset)
         {
@@ -106,6 +105,7 @@ namespace Wobbulator
                     else
                     {
                         index = 0;
+                        lastPreset = settingsList.Count > 0 ? settingsList[0] : null;
                     }
                     return lastPreset;
                 }

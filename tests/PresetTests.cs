@@ -100,6 +100,9 @@ namespace Wobbulator.Tests
             Assert.Equal("one", list.DeletePreset(Preset("two", 0)).name);
             Assert.Equal(new[] { "one", "three" }, list.settingsList.ConvertAll(p => p.name));
             Assert.Equal("three", list.NextSetting().name);
+            // Deleting the first preset gives the new first one.
+            Assert.Equal("three", list.DeletePreset(Preset("one", 0)).name);
+            Assert.Null(list.DeletePreset(Preset("three", 0)));
         }
 
         [Fact]

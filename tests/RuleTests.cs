@@ -20,6 +20,26 @@ namespace Wobbulator.Tests
             Assert.True(release[0] < 0.4 && release[0] > 0.399);
             Assert.Equal(0, release[1599], 6);
             Assert.Equal(0, adsr.GetNextValue());
+
+            // Held through the sustain phase without a release, the level stays, then falls to 0.
+            ADSR held = new ADSR(1, 1, 1, 1);
+            double[] values = Enumerable.Range(0, 6400).Select(i => held.GetNextValue()).ToArray();
+            Assert.All(values.Skip(3200).Take(1600), v => Assert.Equal(0.4, v, 6));
+            Assert.Equal(0, values[6399], 6);
+            ADSR noRelease = new ADSR(1, 1, 1, 0);
+            Assert.Equal(0.4, Enumerable.Range(0, 4800).Select(i => noRelease.GetNextValue()).ToArray()[4799], 6);
+            Assert.Equal(0, noRelease.GetNextValue());
+        }
+
+        [Fact]
+        public void SawRampsWithoutWrapping()
+        {
+            SawLFO saw = new SawLFO();
+            // 44.1 Hz: each ramp runs 1001 samples, from -0.3 to 0.7 of 65025 before the cast.
+            saw.freq = 44.1f;
+            short[] values = Enumerable.Range(0, 2002).Select(i => saw.GetNextValue()).ToArray();
+            Assert.All(values, v => Assert.True(v >= -19508));
+            Assert.Equal(short.MaxValue, values.Max());
         }
 
         [Fact]

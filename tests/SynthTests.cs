@@ -82,6 +82,21 @@ namespace Wobbulator.Tests
         }
 
         [Fact]
+        public void NoteWithoutSustainOrReleasePlaysAndEnds()
+        {
+            SynthSettings settings = new SynthSettings();
+            settings.s = settings.r = 0;
+            Synth synth = new Synth();
+            synth.ApplySettings(settings);
+            synth.PlaySound(12.98f, 3f);
+            DynamicSoundEffectInstance sound = Field<DynamicSoundEffectInstance>(synth, "sound");
+            Pump(300, () => false);
+            synth.DoRelease();
+            Pump(3000, () => sound.PendingBufferCount == 0);
+            Assert.Equal(0, sound.PendingBufferCount);
+        }
+
+        [Fact]
         public void AppliedVolumeAndOscillatorsReachTheSound()
         {
             SynthSettings full = new SynthSettings();
