@@ -62,7 +62,7 @@ namespace Wobbulator
             double output = 0;
             // 25.12 is about 8π, so each counter period spans roughly four sine cycles rather than
             // one.
-            output = depth * Math.Sin(25.12 * (double)freq * (counter / SAMPLE_RATE));
+            output = depth * Math.Sin(25.12 * freq * (counter / SAMPLE_RATE));
             // With depth at most 1, the product stays within ±33150, inside the short range.
             short normalizedOutput = (short)(output * SAMPLE_MAX);
             return normalizedOutput;
@@ -79,7 +79,7 @@ namespace Wobbulator
             }
             double output = 0;
             // Same phase as GetNextValue but unscaled, so the result lies within ±depth.
-            output = depth * Math.Sin(25.12 * (double)freq * (counter / SAMPLE_RATE));
+            output = depth * Math.Sin(25.12 * freq * (counter / SAMPLE_RATE));
             return (float)(output);
         }
     }

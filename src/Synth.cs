@@ -289,7 +289,7 @@ namespace Wobbulator
                 }
                 result = (short)(result * envelopeScale);
                 // volume is on a 0 to 10 scale, e.g. 5 halves the amplitude.
-                result = (short)((float)result * currentSetting.volume / 10.0);
+                result = (short)(result * currentSetting.volume / 10.0);
                 // The high byte goes second because the samples are little-endian.
                 outBuf[i + 1] = (byte)(result >> 8);
                 outBuf[i + 0] = (byte)(result & 0xFF);

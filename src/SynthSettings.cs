@@ -88,10 +88,10 @@ namespace Wobbulator
                 return null;
             }
             // When no match is found, the last preset is returned.
-            SynthSettings lastPreset = (SynthSettings)settingsList[0];
+            SynthSettings lastPreset = settingsList[0];
             for (int i = 0; i < settingsList.Count; i++)
             {
-                SynthSettings p = (SynthSettings)settingsList[i];
+                SynthSettings p = settingsList[i];
                 if (preset.Equals(p))
                 {
                     // The method returns right after removing, so the loop never continues over
@@ -120,7 +120,7 @@ namespace Wobbulator
         {
             for (int i = 0; i < settingsList.Count; i++)
             {
-                SynthSettings p = (SynthSettings)settingsList[i];
+                SynthSettings p = settingsList[i];
                 // Throws when preset.name is null.
                 if (preset.name.Equals(p.name))
                 {
