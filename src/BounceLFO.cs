@@ -48,13 +48,11 @@ namespace Wobbulator
             {
                 counter = 0;
             }
-            double output = 0;
             // 25.13272 is about 8π, so one counter period spans about four sine cycles.
-            output = Math.Sin(25.13272 * freq * (counter / SAMPLE_RATE));
+            double output = Math.Sin(25.13272 * freq * (counter / SAMPLE_RATE));
             output = depth * output;
 
-            short normalizedOutput = (short)(output * SAMPLE_MAX);
-            return normalizedOutput;
+            return (short)(output * SAMPLE_MAX);
         }
     }
 }

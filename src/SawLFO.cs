@@ -60,9 +60,7 @@ namespace Wobbulator
             // The ramp goes from -depth to 1 - depth across one period, e.g. -0.3 to 0.7 with the
             // default depth; what lies beyond the short range is held at its end instead of wrapping.
             double value = -1.0 * depth + (counter / ( (1.0/freq) * SAMPLE_RATE));
-            short result = (short)System.Math.Max(short.MinValue, System.Math.Min(short.MaxValue, value * SAMPLE_MAX));
-
-            return result;
+            return (short)System.Math.Max(short.MinValue, System.Math.Min(short.MaxValue, value * SAMPLE_MAX));
         }
     }
 }

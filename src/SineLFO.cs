@@ -59,13 +59,11 @@ namespace Wobbulator
             {
                 counter = 0;
             }
-            double output = 0;
             // 25.12 is about 8π, so each counter period spans roughly four sine cycles rather than
             // one.
-            output = depth * Math.Sin(25.12 * freq * (counter / SAMPLE_RATE));
+            double output = depth * Math.Sin(25.12 * freq * (counter / SAMPLE_RATE));
             // With depth at most 1, the product stays within ±33150, inside the short range.
-            short normalizedOutput = (short)(output * SAMPLE_MAX);
-            return normalizedOutput;
+            return (short)(output * SAMPLE_MAX);
         }
         public float GetNextValueFloat()
         {
@@ -77,9 +75,8 @@ namespace Wobbulator
             {
                 counter = 0;
             }
-            double output = 0;
             // Same phase as GetNextValue but unscaled, so the result lies within ±depth.
-            output = depth * Math.Sin(25.12 * freq * (counter / SAMPLE_RATE));
+            double output = depth * Math.Sin(25.12 * freq * (counter / SAMPLE_RATE));
             return (float)(output);
         }
     }
