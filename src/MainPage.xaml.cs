@@ -153,15 +153,15 @@ namespace Wobbulator
         }
         private void fadeOutCell(Rectangle cell)
         {
-            Storyboard fadeGridIn = new Storyboard();
+            Storyboard fadeGridOut = new Storyboard();
             DoubleAnimation GridFrameAnimation = new DoubleAnimation();
             GridFrameAnimation.Duration = TimeSpan.FromSeconds(FADE_OUT_DURATION);
             GridFrameAnimation.From = 1;
             GridFrameAnimation.To = 0.5;
-            fadeGridIn.Children.Add(GridFrameAnimation);
+            fadeGridOut.Children.Add(GridFrameAnimation);
             Storyboard.SetTarget(GridFrameAnimation, cell);
             Storyboard.SetTargetProperty(GridFrameAnimation, new PropertyPath(Canvas.OpacityProperty));
-            fadeGridIn.Begin();
+            fadeGridOut.Begin();
         }
 
         private void cell_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)

@@ -62,7 +62,8 @@ namespace Wobbulator
             // 25.12 is about 8π, so each counter period spans roughly four sine cycles rather than
             // one.
             double output = depth * Math.Sin(25.12 * freq * (counter / SAMPLE_RATE));
-            // With depth at most 1, the product stays within ±33150, inside the short range.
+            // At the default depth of 0.5 the peak is 16575; a depth above about 0.988 would overflow
+            // the cast.
             return (short)(output * SAMPLE_MAX);
         }
         public float GetNextValueFloat()

@@ -96,7 +96,7 @@ namespace Wobbulator
             }
 
             double value = 0;
-            // 12.56 is about 4*pi, so the sign flips twice per counted period, giving two square
+            // 12.56 is about 4*pi, so each counted period holds two sine cycles, giving two square
             // cycles for each counter wrap.
             double mathValue = depth * Math.Sin(12.56 * freq* (counter/SAMPLE_RATE));
             

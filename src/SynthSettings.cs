@@ -274,8 +274,6 @@ namespace Wobbulator
         private int m_tremGap;
         public void NotifyPropertyChanged(string propertyName)
         {
-            // Copying the delegate first avoids losing a handler removed between the null check
-            // and the call.
             if (PropertyChanged != null)
             {
                 PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
