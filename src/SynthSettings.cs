@@ -105,7 +105,7 @@ namespace Wobbulator
                     else
                     {
                         index = 0;
-                        lastPreset = settingsList.Count > 0 ? settingsList[0] : null;
+                        lastPreset = GetInitialPreset();
                     }
                     return lastPreset;
                 }
